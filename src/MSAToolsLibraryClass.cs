@@ -1154,7 +1154,7 @@ namespace MSAToolsLibrary
         }
 
         /// <summary>
-        /// The result is always sorted. Both mode needs availability on both days and excludes only
+        /// The result is always sorted. All mode needs availability on both days and excludes only
         /// an All default exclusion. Midweek and Weekend modes also exclude the exclusion for their
         /// own day.
         /// </summary>
@@ -1168,7 +1168,7 @@ namespace MSAToolsLibrary
 
                 // A ListMode value other than these three applies only the assignment and date
                 // filter.
-                if (eListMode == ListMode.Both)
+                if (eListMode == ListMode.All)
                 {
                     pp = pp.Where(p => p.Availability.Midweek && p.Availability.Weekend);
                     pp = pp.Where(p => p.GetDefaultExclusionModeForAssignment(eAssignment, iCustomAssignmentIndex, iScheduleType) != DefaultExcludeMode.All);
