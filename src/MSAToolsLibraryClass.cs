@@ -952,8 +952,7 @@ namespace MSAToolsLibrary
         }
 
         /// <summary>
-        /// Only the dictionary key changes here. Publisher.Name keeps its old value, and the name
-        /// lists built from pair.Value.Name still show it.
+        /// The dictionary key and Publisher.Name both change. True when the old name was there.
         /// </summary>
         public bool ReplaceNameInDictionary(string strOldName, string strNewName)
         {
@@ -968,6 +967,8 @@ namespace MSAToolsLibrary
                 {
                     this._PublisherData.PublisherDictionary.Remove(strOldName);
                     this._PublisherData.PublisherDictionary.Add(strNewName, p);
+                    p.Name = strNewName;
+                    bResult = true;
                 }
             }
             catch (Exception ex)
@@ -2952,8 +2953,6 @@ namespace MSAToolsLibrary
 
                 if (languageNode != null && infoLanguageNode != null)
                 {
-                    bool bUpdateInfo = false;
-
                     DateTime datNow = DateTime.Now.Date;
                     var missingTalkNumbers = new List<int>();
 
@@ -2965,6 +2964,7 @@ namespace MSAToolsLibrary
 
                         DateTime lastHeard = new DateTime(1900, 1, 1);
                         int totalTimesHeard = 0;
+                        bool bUpdateInfo = false;
 
                         // Find the closest match
                         var elementToUpdatePreviousOrSame = infoLanguageNode.Elements("PublicTalk")
@@ -3037,6 +3037,8 @@ namespace MSAToolsLibrary
                                     {
                                         infoLanguageNode.AddFirst(newElement);
                                     }
+
+                                    missingTalkNumbers.Remove(talkNumber);
                                 }
                             }
                         }
@@ -3477,6 +3479,7 @@ namespace MSAToolsLibrary
                 if (dayGroup != null)
                 {
                     theMeeting = dayGroup.MinistryMeetings[arrangement];
+                    bResult = true;
                 }
             }
             catch (Exception ex)
