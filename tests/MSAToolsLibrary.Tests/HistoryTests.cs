@@ -1,5 +1,6 @@
 using System;
 using System.Linq;
+using System.Xml.Linq;
 using Xunit;
 using MSAToolsLibrary.PublisherEntry.AssignmentInfo;
 
@@ -32,6 +33,7 @@ namespace MSAToolsLibrary.Tests
     <StudentItems>
       <Item><Name Counsel=""7"">O'Neil</Name><Type>Talk</Type></Item>
       <Item><Name>Other</Name><Type>Reading</Type></Item>
+      <Item><Name>Jo 'Jay"" Doe</Name><Type>Talk</Type></Item>
     </StudentItems>
     <Teaching><Name Class=""0"">Main Teach</Name><Name Class=""1"">Aux Teach</Name><Name Class=""2"">Aux2 Teach</Name></Teaching>
     <Teaching2><Name Class=""0"">Second Teach</Name><Name>No Class</Name></Teaching2>
@@ -76,6 +78,106 @@ namespace MSAToolsLibrary.Tests
 
                 Assert.Equal(new[] { "Main Teach/0", "Aux Teach/1", "Aux2 Teach/2", "Second Teach/0" }, items.Select(i => i.Name + "/" + i.Location));
                 Assert.All(items, i => Assert.Equal(Week2, i.Week));
+            }
+        }
+
+        [Fact]
+        public void StudentHasFutureAssignmentHistory_LooksOnlyAfterTheWeek()
+        {
+            using (var folder = new TempFolder())
+            {
+                var library = new MSAToolsLibraryClass();
+                string history = folder.File("history.xml", History);
+
+                Assert.True(library.StudentHasFutureAssignmentHistory("O'Neil", Week1, history));
+                Assert.False(library.StudentHasFutureAssignmentHistory("O'Neil", Week2, history));
+                Assert.True(library.StudentHasFutureAssignmentHistory("Jo 'Jay\" Doe", Week1, history));
+                Assert.False(library.StudentHasFutureAssignmentHistory("Nobody", Week1, history));
+                Assert.False(library.StudentHasFutureAssignmentHistory("O'Neil", Week1, folder.File("missing.xml")));
+                Assert.Null(library.ExtractFutureStudentHistory("O'Neil", Week1, folder.File("missing.xml")));
+            }
+        }
+
+        [Fact]
+        public void ExtractFutureMeetings_ReadTheMidweekAndWeekendParts()
+        {
+            using (var folder = new TempFolder())
+            {
+                var library = new MSAToolsLibraryClass();
+                string history = folder.File("history.xml", History);
+
+                MidweekMeetingHistoryItem midweek = Assert.Single(library.ExtractFutureMidweekAssignments(Week1, history));
+                Assert.Equal(Week2, midweek.Week);
+                Assert.Equal(new[] { "Carl", "Aux One", "Hank", "Pete", "Paula", "Con", "Ray" }, new[] { midweek.Chairman, midweek.AuxCounsellor1, midweek.Host, midweek.OpeningPrayer, midweek.ConcludingPrayer, midweek.CBSConductor, midweek.CBSReader });
+                Assert.Equal(new[] { "Treas", "Gems", "Liv A", "Liv B", "" }, new[] { midweek.Treasures1, midweek.Treasures2, midweek.Living1, midweek.Living2, midweek.Living3 });
+                Assert.Equal(new[] { "Main Teach", "Aux Teach", "Aux2 Teach" }, new[] { midweek.TeachingMain, midweek.TeachingAux1, midweek.TeachingAux2 });
+                Assert.Equal(2, library.ExtractFutureMidweekAssignments(Week1.AddDays(-1), history).Length);
+
+                WeekendMeetingHistoryItem weekend = Assert.Single(library.ExtractFutureWeekendMeetingHistoryItems(Week1, history));
+                Assert.Equal(Week2, weekend.Week);
+                Assert.Equal(new[] { "Will", "Wes", "Walt", "Sam Speaker", "Wat", "Red", "" }, new[] { weekend.Chairman, weekend.OpeningPrayer, weekend.ConcludingPrayer, weekend.HomeSpeaker, weekend.WatchtowerConductor, weekend.WatchtowerReader, weekend.Miscellaneous });
+                Assert.Null(weekend.Interpreter);
+                Assert.Equal(1, weekend.AwayTalkCount());
+                Assert.Equal("Away Al", weekend.GetAwayTalkSpeaker(0));
+                Assert.Equal(new DateTime(2024, 1, 21), weekend.AwayTalks[0].MeetingDate);
+                Assert.Null(library.ExtractFutureMidweekAssignments(Week1, folder.File("bad.xml", "<AssignmentHistory><Week1 /></AssignmentHistory>")));
+            }
+        }
+
+        [Fact]
+        public void MeetingPersonnel_IncludesOnlyTheAskedForParts()
+        {
+            using (var folder = new TempFolder())
+            {
+                var library = new MSAToolsLibraryClass();
+                string history = folder.File("history.xml", History);
+
+                string[] midweek = library.GetMeetingPersonnel(new DateTime(2024, 1, 17), history, AssignmentType.Chairman | AssignmentType.Prayer | AssignmentType.ConductorCBS | AssignmentType.OCLMTreasures | AssignmentType.OCLMLiving);
+                Assert.Equal(new[] { "Carl", "Aux One", "Pete", "Paula", "Con", "Treas", "Liv A", "Liv B", "Main Teach", "Aux Teach", "Aux2 Teach" }, midweek);
+                Assert.Equal(new[] { "Gems" }, library.GetMeetingPersonnel(new DateTime(2024, 1, 15), history, AssignmentType.OCLMGems));
+
+                string[] weekend = library.GetWeekendMeetingPersonnel(new DateTime(2024, 1, 21), history, WeekendAssignmentType.Chairman | WeekendAssignmentType.Prayer | WeekendAssignmentType.Conductor | WeekendAssignmentType.Reader | WeekendAssignmentType.Misc | WeekendAssignmentType.AwaySpeaker);
+                Assert.Equal(new[] { "Will", "Wes", "Wat", "Red", "Away Al" }, weekend);
+            }
+        }
+
+        [Fact]
+        public void GetMaximumHistoryYear_TakesTheLastTalkOrThisYear()
+        {
+            using (var folder = new TempFolder())
+            {
+                var library = new MSAToolsLibraryClass();
+
+                Assert.Equal(2024, library.GetMaximumHistoryYear(folder.File("history.xml", History)));
+                Assert.Equal(DateTime.Now.Year, library.GetMaximumHistoryYear(folder.File("missing.xml")));
+            }
+        }
+
+        [Fact]
+        public void RenamesInXmlFiles_ChangeOnlyExactMatches()
+        {
+            using (var folder = new TempFolder())
+            {
+                var library = new MSAToolsLibraryClass();
+                string document = folder.File("doc.xml", "<Root><A>Sam Speaker</A><B><C> Sam Speaker </C><D>Sam Speakers</D></B></Root>");
+                string history = folder.File("history.xml", History);
+
+                Assert.True(library.ReplaceNameInXMLDocument(document, "Sam Speaker", "Samuel"));
+                Assert.Equal(new[] { "Samuel", "Samuel", "Sam Speakers" }, XDocument.Load(document).Root.Descendants().Where(e => !e.HasElements).Select(e => e.Value));
+                Assert.False(library.ReplaceNameInXMLDocument(folder.File("missing.xml"), "Sam Speaker", "Samuel"));
+
+                Assert.Equal(2, library.ReplaceTextInDatabase(history, new[] { "Chairman", "PrayerOpen" }, "Carl", "Karl") + library.ReplaceTextInDatabase(history, new[] { "PrayerOpen" }, "Wes", "West"));
+                Assert.Equal(0, library.ReplaceTextInDatabase(history, new[] { "Chairman" }, "Carl", "Karl"));
+                Assert.Equal(-1, library.ReplaceTextInDatabase(folder.File("missing.xml"), new[] { "Chairman" }, "Carl", "Karl"));
+
+                Assert.Equal(0, library.UpdateSpeakerNameInHistoryDatabase(history, "South", "Sam Speaker", "Samuel"));
+                Assert.Equal(3, library.UpdateSpeakerNameInHistoryDatabase(history, "North", "Sam Speaker", "Samuel"));
+                Assert.Equal(-1, library.UpdateSpeakerNameInHistoryDatabase(folder.File("missing.xml"), "North", "Sam Speaker", "Samuel"));
+
+                XDocument changed = XDocument.Load(history);
+                Assert.Equal(new[] { "Early Chair", "Karl" }, changed.Descendants("Chairman").Select(e => e.Value));
+                Assert.Equal(new[] { "Pete", "West" }, changed.Descendants("PrayerOpen").Select(e => e.Value));
+                Assert.Equal(new[] { "Samuel", "Samuel", "Samuel" }, changed.Descendants().Where(e => e.Name.LocalName.StartsWith("PublicTalkSpeaker")).Select(e => e.Value));
             }
         }
     }
