@@ -301,9 +301,7 @@ namespace MSAToolsLibrary.Tests
                 library.GetAllPublisherNames(out string[] names, true, DisplayPublisherMode.Everyone, "", -1);
                 Assert.Equal(new[] { "Andy", "Finlay", "Joshua", "Paul", "Rachel" }, names);
                 Assert.True(library.SavePublisherData());
-                var reader = new MSAToolsLibraryClass();
-                reader.SetPathXML(folder.File("publishers.xml"), out long _);
-                Assert.True(reader.ReadPublisherData(out long _));
+                var reader = Reader(folder.File("publishers.xml"));
                 Assert.True(reader.PublisherExists("Andy"));
                 Assert.False(reader.PublisherExists("Andrew"));
                 Assert.Equal("Andrew's Notes", reader.GetAllPublishers().Single(p => p.Name == "Andy").Notes);
@@ -318,9 +316,7 @@ namespace MSAToolsLibrary.Tests
                 var library = new MSAToolsLibraryClass();
                 library.SetPathXML(folder.File("publishers.xml"), out long _);
                 library.CreateDemoFieldMinistryMeetingDatabase();
-                var reader = new MSAToolsLibraryClass();
-                reader.SetPathXML(folder.File("publishers.xml"), out long _);
-                Assert.True(reader.ReadPublisherData(out long _));
+                var reader = Reader(folder.File("publishers.xml"));
                 Assert.Equal(2, reader.MinistryMeetingCount(DayOfWeek.Monday));
 
                 reader.GetMinistryMeeting(DayOfWeek.Monday, 1, out var meeting, out bool found);
