@@ -25,6 +25,7 @@ namespace MSAToolsLibrary.Tests
     <AuxCounsellor1>Aux One</AuxCounsellor1>
     <AuxCounsellor2></AuxCounsellor2>
     <VideoConferenceHost>Hank</VideoConferenceHost>
+    <ZoomAttendant>Zak</ZoomAttendant>
     <PrayerOpen>Pete</PrayerOpen>
     <PrayerClose>Paula</PrayerClose>
     <CBSConductor>Con</CBSConductor>
@@ -42,7 +43,7 @@ namespace MSAToolsLibrary.Tests
       <PublicTalkSpeaker>Sam Speaker</PublicTalkSpeaker><PublicTalkCongregation>North</PublicTalkCongregation>
       <PublicTalkSpeaker2>Sam Speaker</PublicTalkSpeaker2>
       <PublicTalkChairman>Will</PublicTalkChairman><PrayerOpen>Wes</PrayerOpen><PrayerClose>Walt</PrayerClose>
-      <WatchtowerConductor>Wat</WatchtowerConductor><WatchtowerReader>Red</WatchtowerReader><Misc></Misc>
+      <WatchtowerConductor>Wat</WatchtowerConductor><WatchtowerReader>Red</WatchtowerReader><Misc></Misc><ZoomAttendant>Zia</ZoomAttendant>
       <AwayTalks><AwayTalk><Speaker>Away Al</Speaker><Congregation>South</Congregation><TalkNumber>5</TalkNumber><MeetingDate>2024-01-21</MeetingDate></AwayTalk></AwayTalks>
     </PublicTalkInfo>
   </W20240115>
@@ -108,7 +109,7 @@ namespace MSAToolsLibrary.Tests
 
                 MidweekMeetingHistoryItem midweek = Assert.Single(library.ExtractFutureMidweekAssignments(Week1, history));
                 Assert.Equal(Week2, midweek.Week);
-                Assert.Equal(new[] { "Carl", "Aux One", "Hank", "Pete", "Paula", "Con", "Ray" }, new[] { midweek.Chairman, midweek.AuxCounsellor1, midweek.Host, midweek.OpeningPrayer, midweek.ConcludingPrayer, midweek.CBSConductor, midweek.CBSReader });
+                Assert.Equal(new[] { "Carl", "Aux One", "Hank", "Zak", "Pete", "Paula", "Con", "Ray" }, new[] { midweek.Chairman, midweek.AuxCounsellor1, midweek.Host, midweek.ZoomAttendant, midweek.OpeningPrayer, midweek.ConcludingPrayer, midweek.CBSConductor, midweek.CBSReader });
                 Assert.Equal(new[] { "Treas", "Gems", "Liv A", "Liv B", "" }, new[] { midweek.Treasures1, midweek.Treasures2, midweek.Living1, midweek.Living2, midweek.Living3 });
                 Assert.Equal(new[] { "Main Teach", "Aux Teach", "Aux2 Teach" }, new[] { midweek.TeachingMain, midweek.TeachingAux1, midweek.TeachingAux2 });
                 Assert.Equal(2, library.ExtractFutureMidweekAssignments(Week1.AddDays(-1), history).Length);
@@ -116,6 +117,7 @@ namespace MSAToolsLibrary.Tests
                 WeekendMeetingHistoryItem weekend = Assert.Single(library.ExtractFutureWeekendMeetingHistoryItems(Week1, history));
                 Assert.Equal(Week2, weekend.Week);
                 Assert.Equal(new[] { "Will", "Wes", "Walt", "Sam Speaker", "Wat", "Red", "" }, new[] { weekend.Chairman, weekend.OpeningPrayer, weekend.ConcludingPrayer, weekend.HomeSpeaker, weekend.WatchtowerConductor, weekend.WatchtowerReader, weekend.Miscellaneous });
+                Assert.Equal("Zia", weekend.ZoomAttendant);
                 Assert.Null(weekend.Interpreter);
                 Assert.Equal(1, weekend.AwayTalkCount());
                 Assert.Equal("Away Al", weekend.GetAwayTalkSpeaker(0));
