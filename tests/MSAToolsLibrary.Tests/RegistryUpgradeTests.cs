@@ -54,7 +54,7 @@ namespace MSAToolsLibrary.Tests
             Assert.Equal(Appointed.Elder, bob.AppointedAs);
             Assert.Equal(Gender.Male, bob.Gender);
             Assert.True(bob.Assignments.UseForDemonstrations);
-            Assert.True(bob.Assignments.IsStudent);
+            Assert.True(bob.CanUseFor(AssignmentType.Student));
             Assert.True(bob.Availability.Weekend);
             Assert.False(bob.Availability.Midweek);
             library.GetPublisher("Sid Smith", out Publisher sid, out bool _);
