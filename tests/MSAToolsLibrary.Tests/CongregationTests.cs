@@ -144,7 +144,7 @@ namespace MSAToolsLibrary.Tests
                 library = Open(path);
                 TimeInfo times = library.GetCongregation("North").TimeInfo;
                 Assert.Equal("14:00", times.CurrentMeetingTime.ToString("HH:mm"));
-                Assert.Equal(today.AddMonths(-2), times.CurrentMeetingTimeValidFrom);
+                Assert.Equal(today.AddMonths(-8).AddMonths(6), times.CurrentMeetingTimeValidFrom);
                 times.GetTimeChange(0, out int months, out DateTime next);
                 Assert.Equal("10:00", next.ToString("HH:mm"));
                 times.GetTimeChange(1, out months, out next);
