@@ -952,7 +952,8 @@ namespace MSAToolsLibrary
         }
 
         /// <summary>
-        /// The dictionary key and Publisher.Name both change. True when the old name was there.
+        /// The dictionary key and Publisher.Name both change. True when the old name was there and
+        /// the new one was not.
         /// </summary>
         public bool ReplaceNameInDictionary(string strOldName, string strNewName)
         {
@@ -965,8 +966,8 @@ namespace MSAToolsLibrary
                 Publisher p = this._PublisherData.PublisherDictionary[strOldName];
                 if (p != null)
                 {
-                    this._PublisherData.PublisherDictionary.Remove(strOldName);
                     this._PublisherData.PublisherDictionary.Add(strNewName, p);
+                    this._PublisherData.PublisherDictionary.Remove(strOldName);
                     p.Name = strNewName;
                     bResult = true;
                 }
@@ -1518,32 +1519,31 @@ namespace MSAToolsLibrary
                         ConcludingPrayer = element.Element("PrayerClose")?.Value,
                         CBSConductor = element.Element("CBSConductor")?.Value,
                         CBSReader = element.Element("CBSReader")?.Value,
-                        Treasures1 = studentElement.ElementAt(0)?.Value,
-                        Treasures2 = studentElement.ElementAt(1)?.Value,
-                        Living1 = studentElement.ElementAt(3)?.Value,
-                        Living2 = studentElement.ElementAt(4)?.Value,
-                        Living3 = studentElement.ElementAt(5)?.Value,
+                        Treasures1 = studentElement.ElementAtOrDefault(0)?.Value,
+                        Treasures2 = studentElement.ElementAtOrDefault(1)?.Value,
+                        Living1 = studentElement.ElementAtOrDefault(3)?.Value,
+                        Living2 = studentElement.ElementAtOrDefault(4)?.Value,
+                        Living3 = studentElement.ElementAtOrDefault(5)?.Value,
                     };
 
                     XElement teaching = element.Element("Teaching");
                     if (teaching != null && teaching.HasElements)
                     {
-                        // First throws when no Name has the given Class, and a Name without a
-                        // Class attribute throws as well. Either way the method returns null.
-                        // Classes 0, 1 and 2 give the main and two auxiliary teaching names.
-                        XElement XName = teaching.Elements("Name").Where(x => x.Attribute("Class").Value == "0").First();
+                        // Classes 0, 1 and 2 give the main and two auxiliary teaching names; a
+                        // class that is not there leaves its name null.
+                        XElement XName = teaching.Elements("Name").Where(x => x.Attribute("Class")?.Value == "0").FirstOrDefault();
                         if (XName != null)
                         {
                             assignment.TeachingMain = XName.Value;
                         }
 
-                        XName = teaching.Elements("Name").Where(x => x.Attribute("Class").Value == "1").First();
+                        XName = teaching.Elements("Name").Where(x => x.Attribute("Class")?.Value == "1").FirstOrDefault();
                         if (XName != null)
                         {
                             assignment.TeachingAux1 = XName.Value;
                         }
 
-                        XName = teaching.Elements("Name").Where(x => x.Attribute("Class").Value == "2").First();
+                        XName = teaching.Elements("Name").Where(x => x.Attribute("Class")?.Value == "2").FirstOrDefault();
                         if (XName != null)
                         {
                             assignment.TeachingAux2 = XName.Value;
@@ -2174,15 +2174,14 @@ namespace MSAToolsLibrary
 
             List<string> listNames = new List<string>();
 
-            // Adds the first matching descendant's text when its type flag is set. The First call
-            // throws when the element is absent, and the catch then returns only the names
-            // collected so far.
+            // Adds the first matching descendant's text when its type flag is set and the element
+            // is there with a name.
             void AddPersonnel(XElement itemMeeting, string strAssignment, AssignmentType eIncludedTypes, AssignmentType eType)
             {
                 if (eIncludedTypes.HasFlag(eType))
                 {
-                    string strName = itemMeeting.Descendants(strAssignment)?.First()?.Value;
-                    if (strName != string.Empty)
+                    string strName = itemMeeting.Descendants(strAssignment)?.FirstOrDefault()?.Value;
+                    if (string.IsNullOrEmpty(strName) == false)
                     {
                         listNames.Add(strName);
                     }
@@ -2219,7 +2218,7 @@ namespace MSAToolsLibrary
                     // Name positions within Items decide the section. Position 0 is Treasures,
                     // position 1 is Gems, and positions 3 and up are Living. Position 2 is never
                     // returned.
-                    XElement itemItems = itemMeeting.Descendants("Items")?.First();
+                    XElement itemItems = itemMeeting.Descendants("Items")?.FirstOrDefault();
                     if (itemItems != null)
                     {
                         IEnumerable<XElement> element = itemItems.Descendants("Name");
@@ -2249,7 +2248,7 @@ namespace MSAToolsLibrary
                     // Check if the XML element exists, and extract teaching names
                     if (eTypesToInclude.HasFlag(AssignmentType.OCLMTreasures))
                     {
-                        XElement itemTeachingGroup = itemMeeting.Descendants("Teaching")?.First();
+                        XElement itemTeachingGroup = itemMeeting.Descendants("Teaching")?.FirstOrDefault();
                         if (itemTeachingGroup != null)
                         {
                             IEnumerable<XElement> itemTeaching = itemTeachingGroup.Descendants("Name");
@@ -2285,8 +2284,8 @@ namespace MSAToolsLibrary
             {
                 if (eIncludedTypes.HasFlag(eType))
                 {
-                    string strName = itemMeeting.Descendants(strAssignment)?.First()?.Value;
-                    if (strName != string.Empty)
+                    string strName = itemMeeting.Descendants(strAssignment)?.FirstOrDefault()?.Value;
+                    if (string.IsNullOrEmpty(strName) == false)
                     {
                         listNames.Add(strName);
                     }
@@ -2519,13 +2518,14 @@ namespace MSAToolsLibrary
                 Congregation c = this._CongregationData.GetCongregation(congregation);
                 if (c != null)
                 {
-                    // A missing old speaker makes the indexer throw, and that is only logged.
+                    // A missing old speaker makes the indexer throw, and a taken new name makes Add
+                    // throw before anything changes; either is only logged.
                     Speaker p = c.SpeakerDictionary[oldSpeaker];
 
                     if (p != null)
                     {
-                        c.SpeakerDictionary.Remove(oldSpeaker);
                         c.SpeakerDictionary.Add(newSpeaker, p);
+                        c.SpeakerDictionary.Remove(oldSpeaker);
                         p.Name = newSpeaker;
                     }
                 }
@@ -2718,7 +2718,7 @@ namespace MSAToolsLibrary
             {
                 XDocument xmlDoc = XDocument.Load(historyDatabase);
                 var matchingElements = xmlDoc.Descendants("PublicTalkInfo")
-                    .Where(p => p.Element("PublicTalkNumber").Value == talknumber.ToString()).ToList();
+                    .Where(p => p.Element("PublicTalkNumber")?.Value == talknumber.ToString()).ToList();
                 foreach (var element in matchingElements)
                 {
                     var date = element.Element("MeetingDate");
@@ -3491,8 +3491,8 @@ namespace MSAToolsLibrary
         }
 
         /// <summary>
-        /// Reads the root Version attribute. It is parsed with the current culture, so "1.5" fails
-        /// where the decimal separator is a comma. Any failure gives 1.0.
+        /// Reads the root Version attribute, with a point as the decimal separator whatever the
+        /// culture. Any failure gives 1.0.
         /// </summary>
         public double GetDatabaseVersionNumber(string xmlFilePath)
         {
@@ -3505,7 +3505,7 @@ namespace MSAToolsLibrary
                 XAttribute versionAttribute = doc.Root?.Attribute("Version");
                 if (versionAttribute != null)
                 {
-                    if (double.TryParse(versionAttribute.Value, out double versionNumber))
+                    if (double.TryParse(versionAttribute.Value, NumberStyles.Float, CultureInfo.InvariantCulture, out double versionNumber))
                     {
                         return versionNumber;
                     }
@@ -3547,7 +3547,7 @@ namespace MSAToolsLibrary
                     XAttribute versionAttribute = databaseElement.Attribute("Version");
                     if (versionAttribute != null)
                     {
-                        if (double.TryParse(versionAttribute.Value, out double versionNumber))
+                        if (double.TryParse(versionAttribute.Value, NumberStyles.Float, CultureInfo.InvariantCulture, out double versionNumber))
                         {
                             return versionNumber;
                         }

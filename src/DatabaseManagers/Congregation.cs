@@ -157,18 +157,11 @@ namespace MSAToolsLibrary.DatabaseManagers
             set { _Speakers = value; }
         }
 
-        /// <summary>
-        /// The setter ignores the assigned value and rebuilds the dictionary from Speakers, keyed
-        /// by Name; a duplicate or null name throws.
-        /// </summary>
         [XmlIgnore]
         public Dictionary<string, Speaker> SpeakerDictionary
         {
             get { return _SpeakerDictionary; }
-            set
-            {
-                _SpeakerDictionary = _Speakers.ToDictionary(x => x.Name, x => x);
-            }
+            set { _SpeakerDictionary = value; }
         }
 
         /// <summary>
@@ -212,14 +205,14 @@ namespace MSAToolsLibrary.DatabaseManagers
         }
 
         /// <summary>
-        /// Must run after loading from XML, since only the list is serialized. A duplicate speaker
-        /// name throws, which is logged and leaves the old dictionary in place.
+        /// Must run after loading from XML, since only the list is serialized. Of speakers with the
+        /// same name, the first is kept.
         /// </summary>
         public void BuildSpeakerDictionaryFromList()
         {
             try
             {
-                _SpeakerDictionary = _Speakers.ToDictionary(x => x.Name, x => x);
+                _SpeakerDictionary = _Speakers.GroupBy(x => x.Name).ToDictionary(x => x.Key, x => x.First());
             }
             catch (Exception ex)
             {

@@ -34,18 +34,11 @@ namespace MSAToolsLibrary.DatabaseManagers
             set { _Congregations = value; }
         }
 
-        /// <summary>
-        /// As with speakers, the setter discards the given value and rebuilds from Congregations by
-        /// Name.
-        /// </summary>
         [XmlIgnore]
         public Dictionary<string, Congregation> CongregationDictionary
         {
             get { return _CongregationsDictionary; }
-            set
-            {
-                _CongregationsDictionary = _Congregations.ToDictionary(x => x.Name, x => x);
-            }
+            set { _CongregationsDictionary = value; }
         }
 
         public CongregationDatabaseManager()
@@ -56,13 +49,13 @@ namespace MSAToolsLibrary.DatabaseManagers
         }
 
         /// <summary>
-        /// Call after deserializing; a duplicate congregation name throws and is only logged.
+        /// Call after deserializing; of congregations with the same name, the first is kept.
         /// </summary>
         public void BuildCongregationDictionaryFromList()
         {
             try
             {
-                _CongregationsDictionary = _Congregations.ToDictionary(x => x.Name, x => x);
+                _CongregationsDictionary = _Congregations.GroupBy(x => x.Name).ToDictionary(x => x.Key, x => x.First());
             }
             catch (Exception ex)
             {
@@ -103,8 +96,7 @@ namespace MSAToolsLibrary.DatabaseManagers
 
         /// <summary>
         /// The indexer throws for an unknown old name, and Add throws if the new name is taken. In
-        /// the second case the old key has already been removed, so the congregation drops out of
-        /// the dictionary.
+        /// the second case nothing changes.
         /// </summary>
         public void RenameCongregation(string oldCongregation, string newCongregation)
         {
@@ -113,8 +105,8 @@ namespace MSAToolsLibrary.DatabaseManagers
                 var congregation = _CongregationsDictionary[oldCongregation];
                 if (congregation != null)
                 {
-                    _CongregationsDictionary.Remove(oldCongregation);
                     _CongregationsDictionary.Add(newCongregation, congregation);
+                    _CongregationsDictionary.Remove(oldCongregation);
                     congregation.Name = newCongregation;
                 }
             }
@@ -308,8 +300,8 @@ namespace MSAToolsLibrary.DatabaseManagers
                             {
                                 time = info.CurrentMeetingTime;
 
-                                // For past dates the change list is walked from its last entry
-                                // with a negative sign.
+                                // For past dates the change list is walked back from its last
+                                // entry, the change that began the current time.
                                 if (date.Date < DateTime.Now.Date)
                                 {
                                     i = info.TimeChanges.Count - 1;
@@ -317,22 +309,18 @@ namespace MSAToolsLibrary.DatabaseManagers
                                 }
 
                                 var dt = info.CurrentMeetingTimeValidFrom;
-                                // Throws when TimeChanges is empty, which is caught and logged,
-                                // and DateTime.Now is returned.
-                                var dtNext = dt.AddMonths(info.TimeChanges[i].Months);
-                                if (date.Date >= dtNext.Date)
+                                // Going forward dtNext is the date change i begins, Months after
+                                // the change before it; going back it is the date change i began.
+                                // An empty TimeChanges throws, which is caught and logged, and the
+                                // current time is returned.
+                                var dtNext = iSign == 1 ? dt.AddMonths(info.TimeChanges[i].Months) : dt;
+                                if (iSign == 1 ? date.Date >= dtNext.Date : date.Date < dtNext.Date)
                                 {
-                                    while (dtNext.Date < date.Date)
+                                    while (iSign == 1 ? dtNext.Date <= date.Date : date.Date < dtNext.Date)
                                     {
                                         if (iSign == 1)
-                                            dtNext = dtNext.AddMonths(info.TimeChanges[i].Months);
+                                            time = info.TimeChanges[i].Time;
                                         else dtNext = dtNext.AddMonths(-info.TimeChanges[i].Months);
-                                        // Leaves the loop once the date falls inside the current
-                                        // period, keeping the time set so far.
-                                        if (date.Date > dtNext.Date)
-                                            break;
-
-                                        time = info.TimeChanges[i].Time;
 
                                         i = i + iSign;
                                         if (iSign == 1)
@@ -342,6 +330,10 @@ namespace MSAToolsLibrary.DatabaseManagers
                                         }
                                         else if (i == -1)
                                             i = info.TimeChanges.Count - 1;
+
+                                        if (iSign == 1)
+                                            dtNext = dtNext.AddMonths(info.TimeChanges[i].Months);
+                                        else time = info.TimeChanges[i].Time;
                                     }
                                 }
                             }

@@ -112,14 +112,7 @@ namespace MSAToolsLibrary.PublisherEntry
             // This property is ignored by XML serialization, so after a load it stays empty until
             // the dictionary is rebuilt from the list.
             get { return _PublishersDictionary; }
-            set
-            {
-                // The assigned value is discarded, and the dictionary is rebuilt from the current
-                // list instead. Assigning anything, even null, only triggers the rebuild. A
-                // duplicate publisher name in the list throws ArgumentException, and a null name
-                // throws ArgumentNullException.
-                _PublishersDictionary = _Publishers.ToDictionary(x => x.Name, x => x);
-            }
+            set { _PublishersDictionary = value; }
         }
         #endregion
 
@@ -145,9 +138,9 @@ namespace MSAToolsLibrary.PublisherEntry
         public void BuildPublisherDictionaryFromList()
         {
             // Replaces the dictionary outright, so publishers that were added only through
-            // AddPublisher and never copied into the list are lost. Duplicate names throw
-            // ArgumentException.
-            _PublishersDictionary = _Publishers.ToDictionary(x => x.Name, x => x);
+            // AddPublisher and never copied into the list are lost. Of publishers with the same
+            // name, the first is kept.
+            _PublishersDictionary = _Publishers.GroupBy(x => x.Name).ToDictionary(x => x.Key, x => x.First());
         }
         #endregion
 

@@ -71,8 +71,7 @@ namespace MSAToolsLibrary.SRRAssignmentHistory
 					// DutyAssignmentHistory now points at the old copy.
 					_DutyAssignmentHistory = (DutyAssignmentHistory)objSerializer.Deserialize(objSR);
 					// The dictionary is not serialized and must be rebuilt after loading; if two
-					// entries share a template and date it fails, is logged, and the dictionary is
-					// left as it was, though the read still returns true.
+					// entries share a template and date, the first is kept.
 					_DutyAssignmentHistory.BuildDutyAssignmentDictionaryFromList();
 					iNumberEntriesRead = _DutyAssignmentHistory.DutyAssignments.Count;
 					bResult = true;

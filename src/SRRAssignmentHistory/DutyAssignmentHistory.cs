@@ -42,9 +42,8 @@ namespace MSAToolsLibrary.SRRAssignmentHistory
 		{
 			try
 			{
-				// ToDictionary throws on a duplicate key, in which case the previous dictionary is
-				// kept and false is returned.
-				_DutyAssignmentsDictionary = new SortedDictionary<string, DutyAssignmentEntry>(_DutyAssignments.ToDictionary(x => x.Key, x => x));
+				// Of entries with the same template and date, the first is kept.
+				_DutyAssignmentsDictionary = new SortedDictionary<string, DutyAssignmentEntry>(_DutyAssignments.GroupBy(x => x.Key).ToDictionary(x => x.Key, x => x.First()));
 			}
 			catch (Exception ex)
 			{
@@ -378,9 +377,8 @@ namespace MSAToolsLibrary.SRRAssignmentHistory
 		[XmlIgnore]
 		public string Key
 		{
-			// Date.ToString follows the current culture and includes the time, so keys depend on
-			// locale, and the same day at two different times makes two entries.
-			get { return _Template.ToString() + "_" + _Date.ToString(); }
+			// The date only, as the file keeps it, so the same day at two times is one entry.
+			get { return _Template.ToString() + "_" + _Date.ToString("yyyy-MM-dd"); }
 		}
 
 		public DutyAssignmentEntry()

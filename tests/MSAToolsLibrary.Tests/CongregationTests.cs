@@ -1,5 +1,6 @@
 using System;
 using System.Linq;
+using System.Xml.Linq;
 using Xunit;
 using MSAToolsLibrary.DatabaseManagers;
 
@@ -65,6 +66,8 @@ namespace MSAToolsLibrary.Tests
                 library.RenameCongregation("South", "Southside");
                 Assert.Equal(new[] { "North", "Southside" }, library.GetCongregationsList());
                 Assert.Equal("Southside", library.GetCongregation("Southside").Name);
+                library.RenameCongregation("Southside", "North");
+                Assert.Equal(new[] { "North", "Southside" }, library.GetCongregationsList());
                 library.DeleteCongregation("North");
 
                 library = Open(path);
@@ -110,6 +113,7 @@ namespace MSAToolsLibrary.Tests
 
                 library.RenameCongregationSpeaker("North", "Tom", "Tommy");
                 Assert.Equal("Tommy", library.GetCongregationSpeaker("North", "Tommy").Name);
+                library.RenameCongregationSpeaker("North", "Tommy", "Sam");
                 library.ChangeCongregationForSpeaker("Sam", "North", "South");
 
                 library = Open(path);
@@ -117,6 +121,17 @@ namespace MSAToolsLibrary.Tests
                 Assert.Equal(new[] { "Sam" }, library.GetCongregation("South").GetSpeakersList());
                 library.DeleteCongregationSpeaker("South", "Sam");
                 Assert.Equal(0, Open(path).GetCongregation("South").GetSpeakersCount());
+
+                // A file that holds a speaker, and a congregation, twice keeps the first of each.
+                XDocument file = XDocument.Load(path);
+                XElement tommy = file.Descendants().First(e => e.Name.LocalName == "Speaker");
+                tommy.AddAfterSelf(new XElement(tommy));
+                tommy.Parent.Parent.AddAfterSelf(new XElement(tommy.Parent.Parent));
+                file.Save(path);
+                Assert.True(Open(path).SaveCongregationDatabase());
+                library = Open(path);
+                Assert.Equal(new[] { "North", "South" }, library.GetCongregationsList());
+                Assert.Equal(new[] { "Tommy" }, library.GetCongregation("North").GetSpeakersList());
             }
         }
 
@@ -151,6 +166,9 @@ namespace MSAToolsLibrary.Tests
                 Assert.Equal("14:00", next.ToString("HH:mm"));
                 Assert.Equal("14:00", library.GetMeetingTimeForDate(today.AddMonths(1), "North").ToString("HH:mm"));
                 Assert.Equal("10:00", library.GetMeetingTimeForDate(today.AddMonths(5), "North").ToString("HH:mm"));
+                Assert.Equal("10:00", library.GetMeetingTimeForDate(today.AddMonths(17), "North").ToString("HH:mm"));
+                Assert.Equal("14:00", library.GetMeetingTimeForDate(today.AddMonths(-1), "North").ToString("HH:mm"));
+                Assert.Equal("10:00", library.GetMeetingTimeForDate(today.AddMonths(-5), "North").ToString("HH:mm"));
                 Assert.Equal("11:30", library.GetMeetingTimeForDate(today, "South").ToString("HH:mm"));
 
                 string history = folder.File("history.xml", "<AssignmentHistory>"

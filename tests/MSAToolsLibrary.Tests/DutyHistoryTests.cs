@@ -1,5 +1,6 @@
 using System;
 using System.Linq;
+using System.Xml.Linq;
 using Xunit;
 using MSAToolsLibrary.SRRAssignmentHistory;
 
@@ -38,6 +39,7 @@ namespace MSAToolsLibrary.Tests
                 Assert.True(library.AddDutyAssignments(First, "W20240101", 1, AssignmentMode.Weekly, new[] { 6, 8, 3 }, new[] { 0, 0, 2 }, new[] { "Al", "Bo", "Cy" }));
                 Assert.True(library.AddDutyAssignments(Second, "W20240108", 1, AssignmentMode.Midweek, new[] { 7 }, new[] { 0 }, new[] { "Al" }));
                 Assert.False(library.AddDutyAssignments(Second, "W20240108", 1, AssignmentMode.Midweek, new[] { 9 }, new[] { 0 }, new[] { "Di" }));
+                Assert.False(library.AddDutyAssignments(Second.AddHours(19), "W20240108", 1, AssignmentMode.Midweek, new[] { 9 }, new[] { 0 }, new[] { "Di" }));
                 Assert.True(library.SaveDutyAssignmentHistory());
 
                 library = Open(path);
@@ -48,6 +50,13 @@ namespace MSAToolsLibrary.Tests
                 Assert.True(library.ReplaceNameInDutyHistoryForPublisher("Al", "Alan"));
                 Assert.True(library.DeleteDutyHistoryForPublisher("Bo"));
                 Assert.Equal(new[] { "Alan@0114" }, Lookup(Open(path), 1, 6, IndexType.Fixed, true));
+
+                // A file that holds a template twice on one date keeps the first entry.
+                XDocument file = XDocument.Load(path);
+                file.Descendants().Last(e => e.Name.LocalName == "DutyAssignmentEntry").SetAttributeValue("Date", "2024-01-07");
+                file.Save(path);
+                Assert.True(Open(path).SaveDutyAssignmentHistory());
+                Assert.Equal(new[] { "Alan@0107" }, Lookup(Open(path), 1, 6, IndexType.Fixed, true));
 
                 library.SetDutyAssignmentHistoryPath(folder.File("missing.xml"));
                 Assert.False(library.ReadDutyAssignmentHistory());

@@ -122,6 +122,8 @@ namespace MSAToolsLibrary.Tests
                 Assert.Equal(1, weekend.AwayTalkCount());
                 Assert.Equal("Away Al", weekend.GetAwayTalkSpeaker(0));
                 Assert.Equal(new DateTime(2024, 1, 21), weekend.AwayTalks[0].MeetingDate);
+                MidweekMeetingHistoryItem shortWeek = Assert.Single(library.ExtractFutureMidweekAssignments(Week1, folder.File("short.xml", "<AssignmentHistory><W20240115><Items><Name>Treas</Name></Items><Teaching><Name Class=\"0\">Main</Name></Teaching></W20240115></AssignmentHistory>")));
+                Assert.Equal(new[] { "Treas", null, null, "Main", null }, new[] { shortWeek.Treasures1, shortWeek.Treasures2, shortWeek.Living3, shortWeek.TeachingMain, shortWeek.TeachingAux1 });
                 Assert.Null(library.ExtractFutureMidweekAssignments(Week1, folder.File("bad.xml", "<AssignmentHistory><Week1 /></AssignmentHistory>")));
             }
         }
@@ -137,9 +139,11 @@ namespace MSAToolsLibrary.Tests
                 string[] midweek = library.GetMeetingPersonnel(new DateTime(2024, 1, 17), history, AssignmentType.Chairman | AssignmentType.Prayer | AssignmentType.ConductorCBS | AssignmentType.OCLMTreasures | AssignmentType.OCLMLiving);
                 Assert.Equal(new[] { "Carl", "Aux One", "Pete", "Paula", "Con", "Treas", "Liv A", "Liv B", "Main Teach", "Aux Teach", "Aux2 Teach" }, midweek);
                 Assert.Equal(new[] { "Gems" }, library.GetMeetingPersonnel(new DateTime(2024, 1, 15), history, AssignmentType.OCLMGems));
+                Assert.Equal(new[] { "Pete", "Paula" }, library.GetMeetingPersonnel(Week2, history, AssignmentType.CoHost | AssignmentType.Prayer));
 
                 string[] weekend = library.GetWeekendMeetingPersonnel(new DateTime(2024, 1, 21), history, WeekendAssignmentType.Chairman | WeekendAssignmentType.Prayer | WeekendAssignmentType.Conductor | WeekendAssignmentType.Reader | WeekendAssignmentType.Misc | WeekendAssignmentType.AwaySpeaker);
                 Assert.Equal(new[] { "Will", "Wes", "Wat", "Red", "Away Al" }, weekend);
+                Assert.Equal(new[] { "Away Al" }, library.GetWeekendMeetingPersonnel(Week2, history, WeekendAssignmentType.Interpretor | WeekendAssignmentType.AwaySpeaker));
             }
         }
 

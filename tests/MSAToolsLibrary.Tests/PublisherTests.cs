@@ -1,5 +1,7 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
+using System.Xml.Linq;
 using Xunit;
 using MSAToolsLibrary.PublisherEntry;
 using MSAToolsLibrary.PublisherEntry.AssignmentInfo;
@@ -63,6 +65,16 @@ namespace MSAToolsLibrary.Tests
                 reader.GetPublisher("Nobody", out Publisher nobody, out found);
                 Assert.False(found);
                 Assert.Null(nobody);
+                reader.PublisherData.PublisherDictionary = new Dictionary<string, Publisher>(reader.PublisherData.PublisherDictionary) { ["Extra"] = new Publisher { Name = "Extra" } };
+                Assert.True(reader.PublisherExists("Extra"));
+
+                // A file that holds a publisher twice keeps the first.
+                XDocument file = XDocument.Load(folder.File("publishers.xml"));
+                XElement first = file.Descendants().First(e => e.Name.LocalName == "Publisher");
+                first.AddAfterSelf(new XElement(first));
+                file.Save(folder.File("publishers.xml"));
+                Assert.True(Reader(folder.File("publishers.xml")).SavePublisherData());
+                Assert.Equal(5, Reader(folder.File("publishers.xml")).GetAllPublishers().Length);
 
                 reader.SetPathXML(folder.File("missing.xml"), out long _);
                 Assert.False(reader.ReadPublisherData(out count));
@@ -297,6 +309,7 @@ namespace MSAToolsLibrary.Tests
 
                 Assert.True(library.ReplaceNameInDictionary("Andrew", "Andy"));
                 Assert.False(library.ReplaceNameInDictionary("Nobody", "Somebody"));
+                Assert.False(library.ReplaceNameInDictionary("Paul", "Rachel"));
 
                 library.GetAllPublisherNames(out string[] names, true, DisplayPublisherMode.Everyone, "", -1);
                 Assert.Equal(new[] { "Andy", "Finlay", "Joshua", "Paul", "Rachel" }, names);
@@ -356,6 +369,7 @@ namespace MSAToolsLibrary.Tests
             Publisher excluded = Add(library, "Excluded All");
             excluded.SetCanUseFor(true, AssignmentType.Prayer);
             excluded.SetDefaultExclusionModeForAssignment(AssignmentType.Prayer, -1, 0, DefaultExcludeMode.All);
+            excluded.SetDefaultExclusionModeForAssignment(AssignmentType.None, -1, 0, DefaultExcludeMode.None);
             Publisher midweekExcluded = Add(library, "Excluded Midweek");
             midweekExcluded.SetCanUseFor(true, AssignmentType.Prayer);
             midweekExcluded.SetDefaultExclusionModeForAssignment(AssignmentType.Prayer, -1, 0, DefaultExcludeMode.Midweek);

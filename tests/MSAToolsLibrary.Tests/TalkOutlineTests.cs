@@ -43,7 +43,7 @@ namespace MSAToolsLibrary.Tests
                 Assert.Equal(new[] { "Sam — North", "Tom — South" }, library.GetSpeakersWhoGiveTalkOutline(12));
                 Assert.Empty(library.GetSpeakersWhoGiveTalkOutline(5));
                 Assert.Equal(new[] { 12, 20 }, library.BuildLocalTalkOutlinesList());
-                string history = folder.File("history.xml", HistoryTests.History);
+                string history = folder.File("history.xml", HistoryTests.History.Replace("<W20240115>", "<W20240108><PublicTalkInfo /></W20240108><W20240115>"));
                 Assert.Equal(new[] { new DateTime(2024, 1, 7).ToString("d") + ", Sam Speaker (North)" }, library.GetHistoryForTalkOutline(history, 12));
 
                 string talks = folder.File("talks.xml", Talks("<PublicTalk Number=\"12\" IssueDate=\"2020-05-01\" Media=\"true\" />", "<PublicTalk Number=\"20\" IssueDate=\"2021-06-01\" Media=\"false\" />"));
@@ -85,19 +85,28 @@ namespace MSAToolsLibrary.Tests
         [Fact]
         public void DatabaseVersionNumbers_AreReadOrFallBackToOne()
         {
-            using (var folder = new TempFolder())
+            var culture = System.Threading.Thread.CurrentThread.CurrentCulture;
+            System.Threading.Thread.CurrentThread.CurrentCulture = new System.Globalization.CultureInfo("de-DE");
+            try
             {
-                var library = new MSAToolsLibraryClass();
-                string languages = folder.File("languages.xml", "<Databases><Database Language=\"en\" Version=\"3\" /><Database Language=\"de\" Version=\"x\" /><Database Language=\"fr\" /></Databases>");
+                using (var folder = new TempFolder())
+                {
+                    var library = new MSAToolsLibraryClass();
+                    string languages = folder.File("languages.xml", "<Databases><Database Language=\"en\" Version=\"3.5\" /><Database Language=\"de\" Version=\"x\" /><Database Language=\"fr\" /></Databases>");
 
-                Assert.Equal(2.5, library.GetDatabaseVersionNumber(folder.File("versioned.xml", "<PublicTalkTitles Version=\"2.5\" />")));
-                Assert.Equal(1.0, library.GetDatabaseVersionNumber(folder.File("plain.xml", "<PublicTalkTitles />")));
-                Assert.Equal(1.0, library.GetDatabaseVersionNumber(folder.File("bad.xml", "<PublicTalkTitles Version=\"new\" />")));
-                Assert.Equal(1.0, library.GetDatabaseVersionNumber(folder.File("missing.xml")));
-                Assert.Equal(3.0, library.GetLatestDatabaseVersionNumberForLanguage(languages, "en"));
-                Assert.Equal(1.0, library.GetLatestDatabaseVersionNumberForLanguage(languages, "de"));
-                Assert.Equal(1.0, library.GetLatestDatabaseVersionNumberForLanguage(languages, "fr"));
-                Assert.Equal(1.0, library.GetLatestDatabaseVersionNumberForLanguage(languages, "es"));
+                    Assert.Equal(2.5, library.GetDatabaseVersionNumber(folder.File("versioned.xml", "<PublicTalkTitles Version=\"2.5\" />")));
+                    Assert.Equal(1.0, library.GetDatabaseVersionNumber(folder.File("plain.xml", "<PublicTalkTitles />")));
+                    Assert.Equal(1.0, library.GetDatabaseVersionNumber(folder.File("bad.xml", "<PublicTalkTitles Version=\"new\" />")));
+                    Assert.Equal(1.0, library.GetDatabaseVersionNumber(folder.File("missing.xml")));
+                    Assert.Equal(3.5, library.GetLatestDatabaseVersionNumberForLanguage(languages, "en"));
+                    Assert.Equal(1.0, library.GetLatestDatabaseVersionNumberForLanguage(languages, "de"));
+                    Assert.Equal(1.0, library.GetLatestDatabaseVersionNumberForLanguage(languages, "fr"));
+                    Assert.Equal(1.0, library.GetLatestDatabaseVersionNumberForLanguage(languages, "es"));
+                }
+            }
+            finally
+            {
+                System.Threading.Thread.CurrentThread.CurrentCulture = culture;
             }
         }
 

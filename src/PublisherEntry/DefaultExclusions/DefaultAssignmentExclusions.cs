@@ -146,12 +146,9 @@ namespace MSAToolsLibrary.PublisherEntry.DefaultExclusions
             // Do we have this default exlusion mode?
             var match = _DefaultExclusionItems.Find
                 (
-                    x => x.AssignmentType.HasFlag(eAssignmentType) && x.CustomAssignmentIndex == iCustomAssignmentIndex
+                    x => x.AssignmentType == eAssignmentType && x.CustomAssignmentIndex == iCustomAssignmentIndex
                 );
 
-            // Matching uses HasFlag, so a stored item whose flags contain the requested type also
-            // counts as a match. The update or removal then applies to that broader item. If the
-            // requested type is 0 (None), the first item with the same index always matches.
             if (match == null)
             {
                 // Not matched, so add new only if excludemode isn't "None"
