@@ -1662,6 +1662,10 @@ namespace MSAToolsLibrary
                     return false;
                 }
             }
+            else
+            {
+                return false;
+            }
 
             return true;
         }
@@ -2424,9 +2428,7 @@ namespace MSAToolsLibrary
 
         public int FieldServiceGroupPublisherCount(int groupId)
         {
-            // Counts from the Publishers list, which is rebuilt from the dictionary only on save
-            // and load, so it can lag behind unsaved edits.
-            return this._PublisherData.Publishers.Where(x => x.GroupId == groupId).Count();
+            return this._PublisherData.PublisherDictionary.Values.Where(x => x.GroupId == groupId).Count();
         }
 
         public void DeleteFieldServiceGroup(int groupId)
@@ -2678,15 +2680,11 @@ namespace MSAToolsLibrary
             }
         }
 
-        /// <summary>
-        /// Reads the Publishers list, so, as with group counts, unsaved dictionary edits are not
-        /// reflected.
-        /// </summary>
         public int ForeignLanguageGroupPublisherCount()
         {
             try
             {
-                return this._PublisherData.Publishers.Where(p => p.AssignedToForeignLanguageGroup).Count();
+                return this._PublisherData.PublisherDictionary.Values.Where(p => p.AssignedToForeignLanguageGroup).Count();
             }
             catch (Exception ex)
             {

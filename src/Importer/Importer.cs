@@ -758,11 +758,11 @@ namespace MSAToolsLibrary.Importer
                 }
             }
 
-            // The weekend PrayerClose, speaker and hospitality names are not in this list and so
-            // are never checked.
+            // The weekend speaker and hospitality names are not in this list and so are never
+            // checked.
             foreach(string strName in new List<string>{
                 historyWeek.Host, historyWeek.Cohost, historyWeek.ZoomAttendant, historyWeek.Chairman, historyWeek.AuxCounsellor1, historyWeek.AuxCounsellor2, historyWeek.PrayerOpen, historyWeek.PrayerClose, historyWeek.CBSConductor, historyWeek.CBSReader,
-                historyWeek.WeekendMeeting.Host, historyWeek.WeekendMeeting.Cohost, historyWeek.WeekendMeeting.ZoomAttendant, historyWeek.WeekendMeeting.Chairman, historyWeek.WeekendMeeting.AwaySpeaker1, historyWeek.WeekendMeeting.AwaySpeaker2, historyWeek.WeekendMeeting.Interpreter, historyWeek.WeekendMeeting.PrayerOpen, historyWeek.WeekendMeeting.WTConductor, historyWeek.WeekendMeeting.WTReader, historyWeek.WeekendMeeting.WTBibleVersesReader
+                historyWeek.WeekendMeeting.Host, historyWeek.WeekendMeeting.Cohost, historyWeek.WeekendMeeting.ZoomAttendant, historyWeek.WeekendMeeting.Chairman, historyWeek.WeekendMeeting.AwaySpeaker1, historyWeek.WeekendMeeting.AwaySpeaker2, historyWeek.WeekendMeeting.Interpreter, historyWeek.WeekendMeeting.PrayerOpen, historyWeek.WeekendMeeting.PrayerClose, historyWeek.WeekendMeeting.WTConductor, historyWeek.WeekendMeeting.WTReader, historyWeek.WeekendMeeting.WTBibleVersesReader
             })
             {
                 if (!ValidatePersonnelName(historyWeek.Week, strName))

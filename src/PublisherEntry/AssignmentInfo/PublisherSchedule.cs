@@ -373,8 +373,7 @@ namespace MSAToolsLibrary.PublisherEntry.AssignmentInfo
 		[XmlAttribute("Demonstrations")]
 		public bool UseForDemonstrations
 		{
-			// Backed by its own field, not by _Assignments, so
-			// UseFor(AssignmentType.Demonstration) does not change what this returns.
+			// Backed by its own field, not by _Assignments.
 			get { return _UseForDemonstrations; }
 			set { _UseForDemonstrations = value; }
 		}
@@ -478,7 +477,11 @@ namespace MSAToolsLibrary.PublisherEntry.AssignmentInfo
 		{
 			// Only ever sets bits; there is no matching call to clear one, so removal goes through
 			// the individual property setters. Passing a combined value sets every bit in it.
-			_Assignments |= eAssignment;
+			// Demonstration sets its own bool, which CanUseFor reads.
+			if (eAssignment == AssignmentType.Demonstration)
+				UseForDemonstrations = true;
+			else
+				_Assignments |= eAssignment;
 		}
 
 		/// <summary>
