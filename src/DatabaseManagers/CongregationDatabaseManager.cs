@@ -311,10 +311,11 @@ namespace MSAToolsLibrary.DatabaseManagers
                                 var dt = info.CurrentMeetingTimeValidFrom;
                                 // Going forward dtNext is the date change i begins, Months after
                                 // the change before it; going back it is the date change i began.
-                                // An empty TimeChanges throws, which is caught and logged, and the
-                                // current time is returned.
+                                // The current time is returned when TimeChanges is empty (going
+                                // forward that throws, and is caught and logged) or adds up to no
+                                // months, so that the walk would never reach the date.
                                 var dtNext = iSign == 1 ? dt.AddMonths(info.TimeChanges[i].Months) : dt;
-                                if (iSign == 1 ? date.Date >= dtNext.Date : date.Date < dtNext.Date)
+                                if (info.TimeChanges.Sum(c => c.Months) > 0 && (iSign == 1 ? date.Date >= dtNext.Date : date.Date < dtNext.Date))
                                 {
                                     while (iSign == 1 ? dtNext.Date <= date.Date : date.Date < dtNext.Date)
                                     {
