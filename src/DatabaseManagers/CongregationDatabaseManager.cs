@@ -315,7 +315,7 @@ namespace MSAToolsLibrary.DatabaseManagers
                                 // forward that throws, and is caught and logged) or adds up to no
                                 // months, so that the walk would never reach the date.
                                 var dtNext = iSign == 1 ? dt.AddMonths(info.TimeChanges[i].Months) : dt;
-                                if (info.TimeChanges.Sum(c => c.Months) > 0 && (iSign == 1 ? date.Date >= dtNext.Date : date.Date < dtNext.Date))
+                                if (info.TimeChanges.Sum(c => c.Months) > 0)
                                 {
                                     while (iSign == 1 ? dtNext.Date <= date.Date : date.Date < dtNext.Date)
                                     {
