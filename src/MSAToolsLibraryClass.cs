@@ -1166,28 +1166,28 @@ namespace MSAToolsLibrary
             {
                 // The query is deferred and built up by the Where calls below. It runs once, in
                 // the foreach, against the dictionary as it is at that moment.
-                IEnumerable<Publisher> pp = this._PublisherData.PublisherDictionary.Values.Where(p => p.CanUseFor(eAssignment, iCustomAssignmentIndex) && !p.Availability.DatesNotAvailable.Contains(dateMeeting.Date));
+                IEnumerable<Publisher> publishers = this._PublisherData.PublisherDictionary.Values.Where(p => p.CanUseFor(eAssignment, iCustomAssignmentIndex) && !p.Availability.DatesNotAvailable.Contains(dateMeeting.Date));
 
                 // A ListMode value other than these three applies only the assignment and date
                 // filter.
                 if (eListMode == ListMode.All)
                 {
-                    pp = pp.Where(p => p.Availability.Midweek && p.Availability.Weekend);
-                    pp = pp.Where(p => p.GetDefaultExclusionModeForAssignment(eAssignment, iCustomAssignmentIndex, iScheduleType) != DefaultExcludeMode.All);
+                    publishers = publishers.Where(p => p.Availability.Midweek && p.Availability.Weekend);
+                    publishers = publishers.Where(p => p.GetDefaultExclusionModeForAssignment(eAssignment, iCustomAssignmentIndex, iScheduleType) != DefaultExcludeMode.All);
                 }
                 else if (eListMode == ListMode.Midweek)
                 {
-                    pp = pp.Where(p => p.Availability.Midweek);
-                    pp = pp.Where(p => (p.GetDefaultExclusionModeForAssignment(eAssignment, iCustomAssignmentIndex, iScheduleType) != DefaultExcludeMode.All) && (p.GetDefaultExclusionModeForAssignment(eAssignment, iCustomAssignmentIndex, iScheduleType) != DefaultExcludeMode.Midweek));
+                    publishers = publishers.Where(p => p.Availability.Midweek);
+                    publishers = publishers.Where(p => (p.GetDefaultExclusionModeForAssignment(eAssignment, iCustomAssignmentIndex, iScheduleType) != DefaultExcludeMode.All) && (p.GetDefaultExclusionModeForAssignment(eAssignment, iCustomAssignmentIndex, iScheduleType) != DefaultExcludeMode.Midweek));
                 }
                 else if (eListMode == ListMode.Weekend)
                 {
-                    pp = pp.Where(p => p.Availability.Weekend);
-                    pp = pp.Where(p => (p.GetDefaultExclusionModeForAssignment(eAssignment, iCustomAssignmentIndex, iScheduleType) != DefaultExcludeMode.All) && (p.GetDefaultExclusionModeForAssignment(eAssignment, iCustomAssignmentIndex, iScheduleType) != DefaultExcludeMode.Weekend));
+                    publishers = publishers.Where(p => p.Availability.Weekend);
+                    publishers = publishers.Where(p => (p.GetDefaultExclusionModeForAssignment(eAssignment, iCustomAssignmentIndex, iScheduleType) != DefaultExcludeMode.All) && (p.GetDefaultExclusionModeForAssignment(eAssignment, iCustomAssignmentIndex, iScheduleType) != DefaultExcludeMode.Weekend));
                 }
 
                 List<string> listResult = new List<string>();
-                foreach (Publisher p in pp)
+                foreach (Publisher p in publishers)
                 {
                     listResult.Add(p.Name);
                 }
@@ -1375,9 +1375,9 @@ namespace MSAToolsLibrary
         /// The first character, the "W" prefix, is dropped, and the rest must be exactly eight
         /// digits in yyyyMMdd form or ParseExact throws.
         /// </summary>
-        private DateTime ConvertWeekNameToDate(string WeekName)
+        private DateTime ConvertWeekNameToDate(string weekName)
         {
-            return DateTime.ParseExact(WeekName.Substring(1), "yyyyMMdd", CultureInfo.InvariantCulture);
+            return DateTime.ParseExact(weekName.Substring(1), "yyyyMMdd", CultureInfo.InvariantCulture);
         }
 
         /// <summary>
@@ -1503,7 +1503,7 @@ namespace MSAToolsLibrary
                 foreach (XElement element in doc.Descendants("AssignmentHistory").Elements().Where(x => this.ConvertWeekNameToDate(x.Name.ToString()) > datWeekOfMeeting))
                 {
                     // Get the week start date from the element name
-                    IEnumerable<XElement> studentElement = element.Element("Items").Descendants("Name");
+                    IEnumerable<XElement> itemNames = element.Element("Items").Descendants("Name");
                     DateTime week = this.ConvertWeekNameToDate(element.Name.ToString());
 
                     var assignment = new MidweekMeetingHistoryItem
@@ -1519,11 +1519,11 @@ namespace MSAToolsLibrary
                         ConcludingPrayer = element.Element("PrayerClose")?.Value,
                         CBSConductor = element.Element("CBSConductor")?.Value,
                         CBSReader = element.Element("CBSReader")?.Value,
-                        Treasures1 = studentElement.ElementAtOrDefault(0)?.Value,
-                        Treasures2 = studentElement.ElementAtOrDefault(1)?.Value,
-                        Living1 = studentElement.ElementAtOrDefault(3)?.Value,
-                        Living2 = studentElement.ElementAtOrDefault(4)?.Value,
-                        Living3 = studentElement.ElementAtOrDefault(5)?.Value,
+                        Treasures1 = itemNames.ElementAtOrDefault(0)?.Value,
+                        Treasures2 = itemNames.ElementAtOrDefault(1)?.Value,
+                        Living1 = itemNames.ElementAtOrDefault(3)?.Value,
+                        Living2 = itemNames.ElementAtOrDefault(4)?.Value,
+                        Living3 = itemNames.ElementAtOrDefault(5)?.Value,
                     };
 
                     XElement teaching = element.Element("Teaching");
@@ -1531,22 +1531,22 @@ namespace MSAToolsLibrary
                     {
                         // Classes 0, 1 and 2 give the main and two auxiliary teaching names; a
                         // class that is not there leaves its name null.
-                        XElement XName = teaching.Elements("Name").Where(x => x.Attribute("Class")?.Value == "0").FirstOrDefault();
-                        if (XName != null)
+                        XElement teachingName = teaching.Elements("Name").Where(x => x.Attribute("Class")?.Value == "0").FirstOrDefault();
+                        if (teachingName != null)
                         {
-                            assignment.TeachingMain = XName.Value;
+                            assignment.TeachingMain = teachingName.Value;
                         }
 
-                        XName = teaching.Elements("Name").Where(x => x.Attribute("Class")?.Value == "1").FirstOrDefault();
-                        if (XName != null)
+                        teachingName = teaching.Elements("Name").Where(x => x.Attribute("Class")?.Value == "1").FirstOrDefault();
+                        if (teachingName != null)
                         {
-                            assignment.TeachingAux1 = XName.Value;
+                            assignment.TeachingAux1 = teachingName.Value;
                         }
 
-                        XName = teaching.Elements("Name").Where(x => x.Attribute("Class")?.Value == "2").FirstOrDefault();
-                        if (XName != null)
+                        teachingName = teaching.Elements("Name").Where(x => x.Attribute("Class")?.Value == "2").FirstOrDefault();
+                        if (teachingName != null)
                         {
-                            assignment.TeachingAux2 = XName.Value;
+                            assignment.TeachingAux2 = teachingName.Value;
                         }
                     }
 
@@ -1904,7 +1904,7 @@ namespace MSAToolsLibrary
                 XmlUrlResolver resolver = new XmlUrlResolver();
                 XsltArgumentList xslMake = new XsltArgumentList();
 
-                string pd = Path.GetDirectoryName(strTransformXSLPath);
+                string strXSLFolder = Path.GetDirectoryName(strTransformXSLPath);
 
                 // Determine linked CSS files, and read their content into xsl:param elements
                 XDocument xmlDoc = XDocument.Load(strTransformXSLPath);
@@ -1921,7 +1921,7 @@ namespace MSAToolsLibrary
                         // The href is resolved against the XSL file's folder. A missing file is
                         // skipped and does not use up a parameter number, so numbering stays
                         // continuous.
-                        string fullCSSPath = Path.Combine(pd, strHRef);
+                        string fullCSSPath = Path.Combine(strXSLFolder, strHRef);
 
                         if (File.Exists(fullCSSPath))
                         {
@@ -1943,7 +1943,7 @@ namespace MSAToolsLibrary
 
                         if (strRel == "stylesheet")
                         {
-                            string fullCSSPath = Path.Combine(pd, strHRef);
+                            string fullCSSPath = Path.Combine(strXSLFolder, strHRef);
 
                             if (File.Exists(fullCSSPath))
                             {
@@ -2225,10 +2225,10 @@ namespace MSAToolsLibrary
                     XElement itemItems = itemMeeting.Descendants("Items")?.FirstOrDefault();
                     if (itemItems != null)
                     {
-                        IEnumerable<XElement> element = itemItems.Descendants("Name");
+                        IEnumerable<XElement> itemNames = itemItems.Descendants("Name");
                         int iCount = 0;
 
-                        foreach (XElement item in element)
+                        foreach (XElement item in itemNames)
                         {
                             // Check if we are going to include the item
 
@@ -2384,17 +2384,17 @@ namespace MSAToolsLibrary
                 // Groups can have placeholders and different first Id.
                 // So, iterate through groups in sorted order, only breaking when first missing item found.
 
-                var SortedGroups = this._PublisherData.FieldServiceGroups.OrderBy(o => o.Id).ToList();
+                var sortedGroups = this._PublisherData.FieldServiceGroups.OrderBy(o => o.Id).ToList();
 
                 int iTestId = 0;
                 bool bFoundMissingId = false;
-                foreach (Group p in SortedGroups)
+                foreach (Group group in sortedGroups)
                 {
                     iTestId++;
                     // Ids are compared against a counter in sorted order, so the first position
                     // where they differ is a gap. With no gap, the next id is one more than the
                     // largest.
-                    if (iTestId != p.Id)
+                    if (iTestId != group.Id)
                     {
                         // Got it
                         iNextFreeId = iTestId;
@@ -2659,17 +2659,17 @@ namespace MSAToolsLibrary
         {
             try
             {
-                Congregation oldCOng = this._CongregationData.Congregations.Where(c => c.Name == oldCongregation).First();
-                Congregation newCOng = this._CongregationData.Congregations.Where(c => c.Name == newCongregation).First();
-                if (oldCOng != null && newCOng != null)
+                Congregation oldCong = this._CongregationData.Congregations.Where(c => c.Name == oldCongregation).First();
+                Congregation newCong = this._CongregationData.Congregations.Where(c => c.Name == newCongregation).First();
+                if (oldCong != null && newCong != null)
                 {
-                    Speaker thespeaker = oldCOng.GetSpeaker(speaker);
-                    if (thespeaker != null)
+                    Speaker theSpeaker = oldCong.GetSpeaker(speaker);
+                    if (theSpeaker != null)
                     {
-                        oldCOng.SpeakerDictionary.Remove(speaker);
+                        oldCong.SpeakerDictionary.Remove(speaker);
                         // The indexer assignment replaces any speaker of the same name already in
                         // the target congregation.
-                        newCOng.SpeakerDictionary[speaker] = thespeaker;
+                        newCong.SpeakerDictionary[speaker] = theSpeaker;
                         this.SaveCongregationDatabase();
                     }
                 }
@@ -2754,7 +2754,7 @@ namespace MSAToolsLibrary
                 // Open a connection to the database
                 XDocument xmlDoc = XDocument.Load(talksdatabase);
 
-                // Query the database using the value of iTalkNumber
+                // Query the database using the value of talknumber
                 var result = xmlDoc.Descendants("PublicTalk").Where(p => p.Attribute("Number").Value == talknumber.ToString());
 
                 // Extract the result, if found
@@ -2780,7 +2780,7 @@ namespace MSAToolsLibrary
             {
                 // Open a connection to the database
                 XDocument xmlDoc = XDocument.Load(talksdatabase);
-                // Query the database using the value of iTalkNumber
+                // Query the database using the value of talknumber
                 var result = xmlDoc.Descendants("PublicTalk").Where(p => p.Attribute("Number").Value == talknumber.ToString());
                 // Extract the result, if found
                 var node = result.FirstOrDefault();
@@ -2819,7 +2819,7 @@ namespace MSAToolsLibrary
 
                 if (languageNode != null)
                 {
-                    // Query the database using the value of iTalkNumber
+                    // Query the database using the value of talknumber
                     var result = languageNode.Descendants("PublicTalk").Where(p => p.Attribute("Number").Value == talknumber.ToString());
 
                     var node = result.FirstOrDefault();
@@ -2853,7 +2853,7 @@ namespace MSAToolsLibrary
 
                 if (languageNode != null)
                 {
-                    // Query the database using the value of iTalkNumber
+                    // Query the database using the value of talknumber
                     var result = languageNode.Descendants("PublicTalk").Where(p => p.Attribute("Number").Value == talknumber.ToString());
 
                     var node = result.FirstOrDefault();
@@ -2889,21 +2889,21 @@ namespace MSAToolsLibrary
                 if (languageNode != null)
                 {
                     // Find the closest match
-                    var elementToSetOrEmputatePrevious = languageNode.Elements("PublicTalk")
+                    var elementToSetOrPrevious = languageNode.Elements("PublicTalk")
                         .Where(p => int.Parse(p.Attribute("Number").Value) <= talknumber)
                         .OrderByDescending(p => int.Parse(p.Attribute("Number").Value))
                         .FirstOrDefault();
 
                     // Found the element being reset
-                    if (int.Parse(elementToSetOrEmputatePrevious?.Attribute("Number").Value ?? "0") == talknumber)
+                    if (int.Parse(elementToSetOrPrevious?.Attribute("Number").Value ?? "0") == talknumber)
                     {
-                        elementToSetOrEmputatePrevious.Attribute("Excluded").Value = talkExcluded ? "true" : "false";
+                        elementToSetOrPrevious.Attribute("Excluded").Value = talkExcluded ? "true" : "false";
                         // Dates are written as yyyy-MM-dd, which the DateTime.Parse calls in
                         // GetOutlineInfo read back whatever the culture.
-                        elementToSetOrEmputatePrevious.Attribute("ExcludedFromDate").Value = dateExcudedFrom.ToString("yyyy-MM-dd");
-                        elementToSetOrEmputatePrevious.Attribute("Note").Value = excludedNote;
-                        elementToSetOrEmputatePrevious.Attribute("TimesHeard").Value = numTimesHeard.ToString();
-                        elementToSetOrEmputatePrevious.Attribute("LastHeard").Value = dateLastHeard.ToString("yyyy-MM-dd");
+                        elementToSetOrPrevious.Attribute("ExcludedFromDate").Value = dateExcudedFrom.ToString("yyyy-MM-dd");
+                        elementToSetOrPrevious.Attribute("Note").Value = excludedNote;
+                        elementToSetOrPrevious.Attribute("TimesHeard").Value = numTimesHeard.ToString();
+                        elementToSetOrPrevious.Attribute("LastHeard").Value = dateLastHeard.ToString("yyyy-MM-dd");
                     }
                     else // Not found, so insert a new element after the immediate previous
                     {
@@ -2915,9 +2915,9 @@ namespace MSAToolsLibrary
                             new XAttribute("TimesHeard", numTimesHeard),
                             new XAttribute("LastHeard", dateLastHeard.ToString("yyyy-MM-dd")));
 
-                        if (elementToSetOrEmputatePrevious != null)
+                        if (elementToSetOrPrevious != null)
                         {
-                            elementToSetOrEmputatePrevious.AddAfterSelf(newElement);
+                            elementToSetOrPrevious.AddAfterSelf(newElement);
                         }
                         else
                         {

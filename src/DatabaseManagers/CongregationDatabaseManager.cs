@@ -222,9 +222,9 @@ namespace MSAToolsLibrary.DatabaseManagers
                             congregation.TimeInfo.CurrentMeetingTime = t;
                             congregation.Time = t;
 
-                            var i1 = congregation.TimeInfo.TimeChanges[0];
+                            var firstChange = congregation.TimeInfo.TimeChanges[0];
                             congregation.TimeInfo.TimeChanges.RemoveAt(0);
-                            congregation.TimeInfo.TimeChanges.Add(i1);
+                            congregation.TimeInfo.TimeChanges.Add(firstChange);
                             bAllowDBsave = true;
                         }
                         else break;

@@ -88,14 +88,14 @@ namespace MSAToolsLibrary.DatabaseManagers
         /// methods throw.
         /// </summary>
         public Speaker(string name, bool notAvailable, bool ministerialServant, string speakerLink,
-                       MemoInfo memoInfo, List<DateTime> availability, List<TalkOutline> talkOutlines)
+                       MemoInfo memoInfo, List<DateTime> datesNotAvailable, List<TalkOutline> talkOutlines)
         {
             _Name = name;
             _NotAvailable = notAvailable;
             _MinisterialServant = ministerialServant;
             _SpeakerLink = speakerLink;
             _MemoInfo = memoInfo;
-            _DatesNotAvailable = availability;
+            _DatesNotAvailable = datesNotAvailable;
             _TalkOutlines = talkOutlines;
         }
 

@@ -20,7 +20,7 @@ namespace MSAToolsLibrary.PublisherEntry
             // Group 0 means no group has been set.
             _AssignedToCongregation = true;
             _AssignedToForeignLanguageGroup = false;
-            _GroudId = 0;
+            _GroupId = 0;
             _GroupOverseer = false;
             _GroupAssistant = false;
         }
@@ -75,7 +75,7 @@ namespace MSAToolsLibrary.PublisherEntry
         private Serving _ServingAs;
         private bool _AssignedToCongregation;
         private bool _AssignedToForeignLanguageGroup;
-        private int _GroudId;
+        private int _GroupId;
         private bool _GroupOverseer;
         private bool _GroupAssistant;
         #endregion Private Variables
@@ -173,11 +173,11 @@ namespace MSAToolsLibrary.PublisherEntry
         {
             get
             {
-                return _GroudId;
+                return _GroupId;
             }
             set
             {
-                _GroudId = value;
+                _GroupId = value;
             }
         }
 
