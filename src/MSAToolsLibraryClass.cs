@@ -3096,8 +3096,7 @@ namespace MSAToolsLibrary
                     var date = result.Element("MeetingDate");
                     if (date != null)
                     {
-                        DateTime meetingDate = DateTime.Parse(date.Value);
-                        return meetingDate.Year;
+                        return DateTime.Parse(date.Value).Year;
                     }
                 }
             }

@@ -284,10 +284,9 @@ namespace MSAToolsLibrary.DatabaseManagers
         {
             try
             {
-                var l = _SpeakerDictionary.Values;
                 var list = new List<string>();
 
-                foreach (var s in l)
+                foreach (var s in _SpeakerDictionary.Values)
                     list.Add(s.Name);
 
                 return list.OrderBy(p => p).ToArray();

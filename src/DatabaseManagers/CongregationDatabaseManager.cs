@@ -120,10 +120,9 @@ namespace MSAToolsLibrary.DatabaseManagers
         {
             try
             {
-                var l = _CongregationsDictionary.Values;
                 var list = new List<string>();
 
-                foreach (var s in l)
+                foreach (var s in _CongregationsDictionary.Values)
                     list.Add(s.Name);
 
                 return list.OrderBy(p => p).ToArray();

@@ -112,8 +112,7 @@ namespace MSAToolsLibrary.DatabaseManagers
         {
             if (!_TalkOutlines.Any(x => x.Number == iTalkOutline))
             {
-                var item = new TalkOutline() {Number = iTalkOutline, Favourite = bFavourite};
-                _TalkOutlines.Add(item);
+                _TalkOutlines.Add(new TalkOutline() {Number = iTalkOutline, Favourite = bFavourite});
             }
         }
 

@@ -390,7 +390,7 @@ namespace MSAToolsLibrary.PublisherEntry
             if ((type == null) && (eDefaultExcludeMode != DefaultExclusions.DefaultExcludeMode.None))
             {
                 type = new ScheduleType() { Index = iScheduleType };
-                _Availability.DefaultExclusions.Add(type); ;
+                _Availability.DefaultExclusions.Add(type);
             }
             if (type != null)
             {
@@ -410,18 +410,14 @@ namespace MSAToolsLibrary.PublisherEntry
             // When there is no schedule entry or no matching item, the result is None, the same as
             // an explicit None.
             DefaultExclusions.DefaultExcludeMode eModeToReturn = DefaultExclusions.DefaultExcludeMode.None;
-            ScheduleType type = null;
-
-
-            type = _Availability.DefaultExclusions.Find(x => x.Index == iScheduleType);
+            ScheduleType type = _Availability.DefaultExclusions.Find(x => x.Index == iScheduleType);
             if (type != null)
             {
-                DefaultExclusionItem exclusion = null;
                 // HasFlag matches any item whose AssignmentType contains every bit of eAssignment.
                 // A combined flags value on an item can therefore match several single types. If
                 // eAssignment is 0, every item matches and the first one found is returned. Only
                 // the first match counts.
-                exclusion = type.DefaultExclusionItems.Find(x => x.AssignmentType.HasFlag(eAssignment) && x.CustomAssignmentIndex == iCustomAssignmentIndex);
+                DefaultExclusionItem exclusion = type.DefaultExclusionItems.Find(x => x.AssignmentType.HasFlag(eAssignment) && x.CustomAssignmentIndex == iCustomAssignmentIndex);
                 if (exclusion != null)
                 {
                     eModeToReturn = exclusion.DefaultExcludeMode;

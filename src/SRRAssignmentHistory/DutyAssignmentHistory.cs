@@ -84,8 +84,7 @@ namespace MSAToolsLibrary.SRRAssignmentHistory
 				objNewEntry.Week = Week;
 				objNewEntry.Template = Template;
 				objNewEntry.Mode = eMode;
-				Int32 iTemp = Names.Count;
-				for (int i = 0; i < iTemp; i++)
+				for (int i = 0; i < Names.Count; i++)
 				{
 					Assignment objNew = new Assignment();
 					objNew.Index = Index[i];
@@ -94,13 +93,13 @@ namespace MSAToolsLibrary.SRRAssignmentHistory
 					// A Type outside 0 to 2 is left as Fixed.
 					switch (Type[i])
 					{
-						case 0:
+						case (int)IndexType.Fixed:
 							objNew.IndexType = IndexType.Fixed;
 							break;
-						case 1:											//CUSTOM FIXED
+						case (int)IndexType.CustomFixed:
 							objNew.IndexType = IndexType.CustomFixed;
 							break;
-						case 2:											//CUSTOM
+						case (int)IndexType.Custom:
 							objNew.IndexType = IndexType.Custom;
 							break;
 					}
@@ -167,8 +166,7 @@ namespace MSAToolsLibrary.SRRAssignmentHistory
 		{
 			try
 			{
-				Int32 iTemp = _DutyAssignments.Count;
-				for (Int32 i = 0; i < iTemp; i++)
+				for (Int32 i = 0; i < _DutyAssignments.Count; i++)
 				{
 					DutyAssignmentEntry objDE = _DutyAssignments[i];
 					Int32 iChanged = objDE.Assignments.RemoveAll(x => x.Index == Index && x.IndexType == IndexType.Custom);
@@ -217,7 +215,6 @@ namespace MSAToolsLibrary.SRRAssignmentHistory
 			try
 			{
 				Dictionary<string, DateTime> objDic = new Dictionary<string, DateTime>();
-				List<DutyAssignmentLookup> objSort = new List<DutyAssignmentLookup>();
 				List<DutyAssignmentLookup> objPreSort = new List<DutyAssignmentLookup>();
 
 				Int32 indexEnd = Index;
@@ -269,9 +266,7 @@ namespace MSAToolsLibrary.SRRAssignmentHistory
 					objValue.Date = objKVP.Value;
 					objPreSort.Add(objValue);
 				}
-				objSort = objPreSort.OrderBy(x => x.Date).ToList();
-
-				return objSort.ToArray();
+				return objPreSort.OrderBy(x => x.Date).ToArray();
 			}
 			catch (Exception ex)
 			{
@@ -287,11 +282,10 @@ namespace MSAToolsLibrary.SRRAssignmentHistory
 		/// </summary>
 		public Int32 DeleteHistoryForPublisher(string Name)
 		{
-			Int32 iTemp = _DutyAssignments.Count;
 			Int32 iResult = 0;
 			try
 			{
-				for (Int32 i = 0; i < iTemp; i++)
+				for (Int32 i = 0; i < _DutyAssignments.Count; i++)
 				{
 					DutyAssignmentEntry objDE = _DutyAssignments[i];
 					Int32 iChanged = objDE.Assignments.RemoveAll(x => x.Name == Name);
