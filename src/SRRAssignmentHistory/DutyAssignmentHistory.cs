@@ -276,9 +276,9 @@ namespace MSAToolsLibrary.SRRAssignmentHistory
 		}
 
 		/// <summary>
-		/// Changes only the list, so the dictionary still holds the removed names until it is
-		/// rebuilt; a later save rebuilds the list from the dictionary and brings them back. On
-		/// error returns 0, even if some were removed.
+		/// Removes the names from the entries in the list. The dictionary built from the list holds
+		/// the same entries, so a later save keeps the removal. On error returns 0, even if some
+		/// were removed.
 		/// </summary>
 		public Int32 DeleteHistoryForPublisher(string Name)
 		{
