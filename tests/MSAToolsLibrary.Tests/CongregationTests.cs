@@ -7,7 +7,7 @@ using MSAToolsLibrary.DatabaseManagers;
 namespace MSAToolsLibrary.Tests
 {
     /// <summary>
-    /// Jobs 14, 15, 16 and 18: the congregation database, its speakers, meeting times, export and
+    /// The congregation database, its speakers, meeting times, export and
     /// import.
     /// </summary>
     public class CongregationTests

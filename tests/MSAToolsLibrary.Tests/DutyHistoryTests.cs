@@ -7,7 +7,7 @@ using MSAToolsLibrary.SRRAssignmentHistory;
 namespace MSAToolsLibrary.Tests
 {
     /// <summary>
-    /// Job 8: the duty assignment history file and the lookups on it.
+    /// The duty assignment history file and the lookups on it.
     /// </summary>
     public class DutyHistoryTests
     {

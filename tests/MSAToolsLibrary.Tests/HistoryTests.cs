@@ -7,7 +7,7 @@ using MSAToolsLibrary.PublisherEntry.AssignmentInfo;
 namespace MSAToolsLibrary.Tests
 {
     /// <summary>
-    /// Job 7: meeting history queries on a history file of two weeks, W20240101 and W20240115.
+    /// Meeting history queries on a history file of two weeks, W20240101 and W20240115.
     /// </summary>
     public class HistoryTests
     {

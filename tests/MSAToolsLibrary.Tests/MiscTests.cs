@@ -5,7 +5,7 @@ using Xunit;
 namespace MSAToolsLibrary.Tests
 {
     /// <summary>
-    /// Jobs 9, 10, 12 and 21: encryption, compacting, the schedule transform and logging.
+    /// Encryption, compacting, the schedule transform and logging.
     /// </summary>
     public class MiscTests
     {

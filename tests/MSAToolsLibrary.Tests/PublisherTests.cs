@@ -10,7 +10,7 @@ using MSAToolsLibrary.PublisherEntry.DefaultExclusions;
 namespace MSAToolsLibrary.Tests
 {
     /// <summary>
-    /// Jobs 1, 2, 3, 5, 11, 13 and 19: the publisher database and the lists drawn from it.
+    /// The publisher database and the lists drawn from it.
     /// </summary>
     public class PublisherTests
     {

@@ -7,7 +7,7 @@ using MSAToolsLibrary.PublisherEntry.AssignmentInfo;
 namespace MSAToolsLibrary.Tests
 {
     /// <summary>
-    /// Job 4: UpgradeDatabase on the assignment lists that the calling program kept in the current
+    /// UpgradeDatabase on the assignment lists that the calling program kept in the current
     /// user's registry. The keys are written here and removed afterwards.
     /// </summary>
     public class RegistryUpgradeTests : IDisposable

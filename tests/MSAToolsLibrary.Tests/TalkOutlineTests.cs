@@ -6,7 +6,7 @@ using Xunit;
 namespace MSAToolsLibrary.Tests
 {
     /// <summary>
-    /// Job 17: talk outlines, their info file and the history of who gave them.
+    /// Talk outlines, their info file and the history of who gave them.
     /// </summary>
     public class TalkOutlineTests
     {
