@@ -1790,12 +1790,12 @@ namespace MSAToolsLibrary
         {
             try
             {
-                byte[] _salt = Encoding.ASCII.GetBytes("YOUR_SALT_HERE");
+                byte[] salt = Encoding.ASCII.GetBytes("YOUR_SALT_HERE");
 
                 // Key and IV come from one PasswordDeriveBytes stream with a fixed salt, so the
                 // same password always gives the same key and IV. Existing stored values depend on
                 // that.
-                PasswordDeriveBytes pdb = new PasswordDeriveBytes(strPassword, _salt);
+                PasswordDeriveBytes pdb = new PasswordDeriveBytes(strPassword, salt);
 
                 Rijndael rdj = Rijndael.Create();
                 // The key must be taken before the IV. GetBytes continues the same stream, so
